@@ -1,0 +1,20 @@
+using HarmonyLib;
+using UnityEngine;
+
+namespace TownOfImpostors
+{
+    /// <summary>
+    /// The Postfix runs after VitalsMinigame.Begin and has an empty body, so patching it changes no
+    /// behaviour.
+    /// </summary>
+    class VitalsMinigamePatch
+    {
+        [HarmonyPatch(typeof(VitalsMinigame), nameof(VitalsMinigame.Begin))]
+        public static class VitalsMinigame_Update
+        {
+            public static void Postfix(VitalsMinigame __instance)
+            {
+            }
+        }
+    }
+}
