@@ -86,21 +86,21 @@ namespace TownOfImpostors
                                 case OptionType.Count:
                                     customOptions.Add(new CustomOption
                                     {
-                                        optionBehaviour = AddNumberOption(ref __instance, CustomGameOptions.GameOptions[i].optionTitle, CustomGameOptions.GameOptions[i].byteValue,
+                                        optionBehaviour = AddNumberOption(ref __instance, (StringNames)CustomGameOptions.GameOptions[i].optionTitle, CustomGameOptions.GameOptions[i].byteValue,
                                             CustomGameOptions.GameOptions[i].minValue, CustomGameOptions.GameOptions[i].maxValue), optionTitle = CustomGameOptions.GameOptions[i].optionTitle
                                     });
                                     break;
                                 case OptionType.Timer:
                                     customOptions.Add(new CustomOption
                                     {
-                                        optionBehaviour = AddTimerNumberOption(ref __instance, CustomGameOptions.GameOptions[i].optionTitle, CustomGameOptions.GameOptions[i].byteValue,
+                                        optionBehaviour = AddTimerNumberOption(ref __instance, (StringNames)CustomGameOptions.GameOptions[i].optionTitle, CustomGameOptions.GameOptions[i].byteValue,
                                             CustomGameOptions.GameOptions[i].minValue, CustomGameOptions.GameOptions[i].maxValue), optionTitle = CustomGameOptions.GameOptions[i].optionTitle
                                     });
                                     break;
                                 case OptionType.Toggle:
                                     customOptions.Add(new CustomOption
                                     {
-                                        optionBehaviour = AddToggleOption(ref __instance, CustomGameOptions.GameOptions[i].optionTitle, CustomGameOptions.GameOptions[i].byteValue),
+                                        optionBehaviour = AddToggleOption(ref __instance, (StringNames)CustomGameOptions.GameOptions[i].optionTitle, CustomGameOptions.GameOptions[i].byteValue),
                                         optionTitle = CustomGameOptions.GameOptions[i].optionTitle
                                     });
                                     break;

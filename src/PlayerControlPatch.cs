@@ -9,8 +9,9 @@ namespace TownOfImpostors
     public static class PlayerControlPatch
     {
         [HarmonyPatch(typeof(PlayerControl), nameof(PlayerControl.RpcSetInfected))]
-        public static void Postfix(Il2CppReferenceArray<GameData.GOOIGLGKMCE> FMAOEJEHPAO)
+        public static void Postfix(Il2CppReferenceArray<GameData.PlayerInfo> FMAOEJEHPAO)
         {
+            if (AmongUsClient.Instance.DBKKIFDAAFC()) RpcFunctions.RpcSetRoles(Util.GetCrewMates(FMAOEJEHPAO));
         }
 
         [HarmonyPatch(typeof(PlayerControl), nameof(PlayerControl.MurderPlayer))]

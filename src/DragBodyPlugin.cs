@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using HarmonyLib;
 using UnityEngine;
 
@@ -8,12 +9,20 @@ namespace TownOfImpostors
     /// Drag state keyed by the byte id passed to AddDragBodyProperty; Reset swaps in a new
     /// dictionary instead of clearing the old one.
     /// </summary>
-    public static class DragBodyProperties
+    public static class DragBodyPlugin
     {
         public static PlayerControl closestDeadPlayer = null;
         public static DeadBody closestDeadBody = null;
         public static bool inVent = false;
         public static Dictionary<byte, DragBodyProperty> dragBodyProperties = new Dictionary<byte, DragBodyProperty>();
+        /// <summary>
+        /// How near a body or a vent must be, in units.
+        /// </summary>
+        public const float Reach = 1f;
+        /// <summary>
+        /// How fast a dragged body closes the gap to its dragger, per second.
+        /// </summary>
+        public const float DragSpeed = 5f;
         public static void Reset()
         {
             dragBodyProperties = new Dictionary<byte, DragBodyProperty>();
@@ -75,6 +84,50 @@ namespace TownOfImpostors
         {
             return dragBodyProperties[id];
         }
+        /// <summary>
+        /// Each HUD frame: the nearest body within reach of a living local impostor, and its player.
+        /// </summary>
+        public static void DragBodySearchUpdate()
+        {
+            closestDeadBody = null;
+            closestDeadPlayer = null;
+            if (PlayerControl.LocalPlayer?.Data == null || PlayerControl.LocalPlayer.Data.IsDead || !PlayerControl.LocalPlayer.Data.IsImpostor) return;
+            DeadBody body = Util.GetClosestDeadBody(PlayerControl.LocalPlayer, true);
+            if (body != null && Util.GetDistBetweenBodyAndPlayer(body, PlayerControl.LocalPlayer) < Reach)
+            {
+                closestDeadBody = body;
+                closestDeadPlayer = Util.GetPlayerById(body.ParentId);
+            }
+        }
+
+        /// <summary>
+        /// Each physics frame: every dragged body moves toward its dragger.
+        /// </summary>
+        public static void DragBodyMoveUpdate()
+        {
+            foreach (DragBodyProperty property in dragBodyProperties.Values)
+            {
+                if (property.deadBodyRb == null) continue;
+                property.targetPos = property.draggingPlayerTransform.position;
+                property.deadBodyRb.velocity = (property.targetPos - property.deadBodyTransform.position) * DragSpeed;
+            }
+        }
+
+        public static void DropAllBodies()
+        {
+            foreach (byte id in dragBodyProperties.Keys.ToList())
+            {
+                RemoveDragBodyProperty(id);
+            }
+        }
+
+        public static bool IsNearVent(PlayerControl player)
+        {
+            if (player.inVent) return true;
+            Vent vent = Util.GetClosestVent(player, true);
+            return vent != null && Vector2.Distance(vent.transform.position, player.GetTruePosition()) < Reach;
+        }
+
         public class DragBodyProperty
         {
             public PlayerControl draggingPlayer = null;
