@@ -32,6 +32,17 @@ public abstract class GameTest : IDisposable
         CustomGameOptions.HudPage = 0;
     }
 
+    protected PlayerControl[] Players;
+    protected HudManager Hud;
+
+    /// <summary>Players three units apart on y = 0, the first local; the roles, if given, arrive as a SetRoles RPC.</summary>
+    protected void StartRound(int count, int[] impostors, params byte[][] roles)
+    {
+        Players = Enumerable.Range(0, count).Select(i => GameHost.AddPlayer("P" + i, i * 3f, 0f)).ToArray();
+        Hud = GameHost.StartRound(GameHost.BuildMap(), impostors.Select(i => Players[i]).ToArray());
+        if (roles.Length > 0) Receive((byte)CustomRPC.SetRoles, roles.SelectMany(ids => ids.Prepend((byte)ids.Length)).ToArray());
+    }
+
     protected static void SetOption(OptionTitle title, byte value) =>
         CustomGameOptions.GameOptions.First(o => o.optionTitle == title).byteValue = value;
 
