@@ -14,7 +14,7 @@ namespace UnityEngine
     public class Object : Il2CppObjectBase
     {
         internal static readonly List<GameObject> Live = new List<GameObject>();
-        public string name;
+        public virtual string name { get; set; }
         internal bool destroyed;
         internal virtual bool IsDestroyed => destroyed;
 
@@ -122,6 +122,7 @@ namespace UnityEngine
     public class Component : Object
     {
         public GameObject gameObject { get; internal set; }
+        public override string name { get => gameObject.name; set => gameObject.name = value; }
         internal override bool IsDestroyed => destroyed || gameObject.destroyed;
         public Transform transform => gameObject.transform;
         public T GetComponent<T>() => gameObject.GetComponent<T>();

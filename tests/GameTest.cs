@@ -34,12 +34,14 @@ public abstract class GameTest : IDisposable
 
     protected PlayerControl[] Players;
     protected HudManager Hud;
+    /// <summary>The map of the next StartRound; a new one when not set.</summary>
+    protected ShipStatus Ship;
 
     /// <summary>Players three units apart on y = 0, the first local; the roles, if given, arrive as a SetRoles RPC.</summary>
     protected void StartRound(int count, int[] impostors, params byte[][] roles)
     {
         Players = Enumerable.Range(0, count).Select(i => GameHost.AddPlayer("P" + i, i * 3f, 0f)).ToArray();
-        Hud = GameHost.StartRound(GameHost.BuildMap(), impostors.Select(i => Players[i]).ToArray());
+        Hud = GameHost.StartRound(Ship ??= GameHost.BuildMap(), impostors.Select(i => Players[i]).ToArray());
         if (roles.Length > 0) Receive((byte)CustomRPC.SetRoles, roles.SelectMany(ids => ids.Prepend((byte)ids.Length)).ToArray());
     }
 
@@ -50,6 +52,9 @@ public abstract class GameTest : IDisposable
     protected static void Receive(byte callId, byte[] data) => PlayerControl.LocalPlayer.HandleRpc(callId, new MessageReader(data));
 
     protected static (byte callId, byte[] data) LastSent(CustomRPC rpc) => AmongUsClient.Instance.SentRpcs.Last(r => r.callId == (byte)rpc);
+
+    /// <summary>The names of the HUD buttons shown.</summary>
+    protected string[] Shown => Hud.GetComponentsInChildren<KillButtonManager>(false).Select(b => b.name).ToArray();
 
     protected static void Click(CustomButton button) => button.KillButtonManager.GetComponent<PassiveButton>().OnClick.Invoke();
 }
