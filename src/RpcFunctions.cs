@@ -19,6 +19,11 @@ namespace TownOfImpostors
             writer.EndMessage();
         }
 
+        private static DeadBody FindBody(byte playerId)
+        {
+            return UnityEngine.Object.FindObjectsOfType<DeadBody>().FirstOrDefault(body => body.ParentId == playerId);
+        }
+
         private static List<byte>[] RoleLists => new[] { SheriffPlugin.Sheriffs, DoctorPlugin.Doctors, JesterPlugin.Jesters, AgentPlugin.Agents };
 
         /// <summary>
@@ -114,7 +119,7 @@ namespace TownOfImpostors
         public static void RevivePlayer(byte playerId, byte doctorId)
         {
             PlayerControl player = Util.GetPlayerById(playerId);
-            DeadBody body = UnityEngine.Object.FindObjectsOfType<DeadBody>().FirstOrDefault(b => b.ParentId == playerId);
+            DeadBody body = FindBody(playerId);
             if (player == null || body == null) return;
             player.Revive();
             player.transform.position = body.transform.position;
@@ -182,7 +187,7 @@ namespace TownOfImpostors
         public static void DragBody(byte playerId, byte bodyId)
         {
             PlayerControl player = Util.GetPlayerById(playerId);
-            DeadBody body = UnityEngine.Object.FindObjectsOfType<DeadBody>().FirstOrDefault(b => b.ParentId == bodyId);
+            DeadBody body = FindBody(bodyId);
             if (player == null || body == null || DragBodyPlugin.dragBodyProperties.ContainsKey(playerId)) return;
             DragBodyPlugin.AddDragBodyProperty(playerId, player, Util.GetPlayerById(bodyId), body, player.transform.position);
         }

@@ -26,8 +26,8 @@ public class BodyTests : GameTest
     [Fact]
     public void DragWhenNearTheBodyFollowsOverPhysicsStepsAndDropLeavesIt()
     {
-        Assert.Contains("DragBodyButton", Shown);
-        Assert.DoesNotContain("DropBodyButton", Shown);
+        Assert.Equal(new[] { "DisguiseButton", "DisposeBodyButton", "DragBodyButton", "KillButton", "TakeDNAButton" }, Shown.OrderBy(n => n));
+        Assert.Equal(5, Hud.GetComponentsInChildren<KillButtonManager>(false).Select(b => b.transform.localPosition).Distinct().Count());
 
         Click(HudManagerPatch.DragBodyButton);
         MoveTo(7f, 1f);

@@ -25,6 +25,8 @@ public class DoctorTests : GameTest
         Assert.Empty(Object.FindObjectsOfType<DeadBody>());
         Assert.Equal(30f, HudManagerPatch.ReviveButton.Timer);
         Assert.Equal(new byte[] { 1, 0 }, LastSent(CustomRPC.RevivePlayer).data);
+        GameHost.Frame(deltaTime: 0.5f);
+        Assert.Equal(("30", Palette.DisabledClear), (HudManagerPatch.ReviveButton.KillButtonManager.TimerText.Text, HudManagerPatch.ReviveButton.KillButtonManager.renderer.color));
     }
 
     [Fact]
@@ -35,14 +37,18 @@ public class DoctorTests : GameTest
 
         Click(HudManagerPatch.ReviveButton);
 
+        Assert.Equal(Palette.DisabledClear, HudManagerPatch.ReviveButton.KillButtonManager.renderer.color);
         Assert.True(Players[1].Data.IsDead);
         Assert.Single(Object.FindObjectsOfType<DeadBody>());
         Assert.False(HudManagerPatch.ReviveButton.InCooldown);
     }
 
     [Fact]
-    public void AnotherClientRevivesThePlayerFromTheSentBytes()
+    public void AnotherClientRevivesThePlayerFromTheSentBytesAndATruncatedMessageChangesNothing()
     {
+        Receive((byte)CustomRPC.RevivePlayer, new byte[] { 1 });
+        Assert.True(Players[1].Data.IsDead);
+
         Receive((byte)CustomRPC.RevivePlayer, new byte[] { 1, 2 });
 
         Assert.False(Players[1].Data.IsDead);
