@@ -13,7 +13,7 @@ using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 public enum StringNames { None, MapName, VisualTasks, ExileTextPN, ExileTextSN, ImpostorsRemainS, ImpostorsRemainP, NoExileSkip }
-public enum TaskTypes { SubmitScan, FixWiring, EmptyGarbage, FixComms, FixLights, ResetReactor, ResetSeismic, RestoreOxy }
+public enum TaskTypes { SubmitScan, FixWiring, FixComms, FixLights, ResetReactor, ResetSeismic, RestoreOxy }
 public enum DeathReason { Exile, Kill }
 public enum ImageNames { UseButton, CamerasIcon, DoorLogIcon, VitalsIcon, AdminMapIcon, AdminMapIcon2, AdminMapIcon3 }
 
@@ -247,7 +247,7 @@ public class ButtonBehavior : MonoBehaviour
 
 public class AspectPosition : MonoBehaviour
 {
-    public enum EdgeAlignments { LeftTop, RightTop, LeftBottom, RightBottom }
+    public enum EdgeAlignments { LeftTop }
     public EdgeAlignments Alignment;
     public Vector3 DistanceFromEdge;
     public void AdjustPosition() => transform.localPosition = DistanceFromEdge;
@@ -277,13 +277,11 @@ public class NumberOption : OptionBehaviour
     public FloatRange ValidRange;
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void OnEnable() { }
-    public void Increase() => Change(Increment);
-    public void Decrease() => Change(-Increment);
     public override int GetInt() => (int)Value;
 
-    private void Change(float step)
+    public void Increase()
     {
-        Value = Math.Clamp(Value + step, ValidRange.min, ValidRange.max);
+        Value = Math.Clamp(Value + Increment, ValidRange.min, ValidRange.max);
         OnValueChanged(this);
     }
 }

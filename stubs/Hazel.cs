@@ -14,7 +14,6 @@ namespace Hazel
         private readonly Action<byte[]> send;
         public MessageWriter(Action<byte[]> send) { this.send = send; }
         public void Write(byte value) => buffer.Add(value);
-        public void Write(bool value) => buffer.Add(value ? (byte)1 : (byte)0);
         public void Write(byte[] bytes) => buffer.AddRange(bytes);
         public void EndMessage() => send(buffer.ToArray());
     }

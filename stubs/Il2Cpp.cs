@@ -27,7 +27,7 @@ namespace UnhollowerBaseLib
         private readonly T[] items;
         protected Il2CppArrayBase(T[] items) { this.items = items; }
         public int Count => items.Length;
-        public T this[int index] { get => items[index]; set => items[index] = value; }
+        public T this[int index] => items[index];
         public IEnumerator<T> GetEnumerator() => ((IEnumerable<T>)items).GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

@@ -146,7 +146,7 @@ namespace UnityEngine
         private Transform parentTransform;
         public Vector3 localPosition;
         public Vector3 localScale = Vector3.one;
-        public Transform parent { get => parentTransform; set => SetParent(value); }
+        public Transform parent => parentTransform;
         public Transform GetChild(int index) => children[index];
 
         public Vector3 position
@@ -275,7 +275,7 @@ namespace UnityEngine
         public static int GetMask(params string[] names) => names.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (mask, l) => mask | 1 << l);
     }
 
-    public enum KeyCode { Q, Escape }
+    public enum KeyCode { Q }
 
     public static class Input
     {
@@ -327,7 +327,6 @@ namespace UnityEngine
         public float r, g, b, a;
         public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color white => new Color(1f, 1f, 1f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
         public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
 
