@@ -44,7 +44,9 @@ public static class GameHost
         player.nameText = Text("NameText", player);
         player.SetName(name, false);
         player.SetColor(player.Data.ColorId);
-        (player.ShownSkinId, player.ShownHatId, player.ShownPetId) = (id, id, id);
+        player.SetSkin(id);
+        player.SetHat(id, id);
+        player.SetPet(id);
         player.MyPhysics = player.gameObject.AddComponent<PlayerPhysics>();
         player.MyPhysics.myPlayer = player;
         player.transform.position = new Vector3(x, y);
