@@ -12,7 +12,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
-public enum StringNames { None, MapName, VisualTasks, ExileTextPN, ExileTextSN, ImpostorsRemainS, ImpostorsRemainP, NoExileSkip }
+public enum StringNames { None, MapName, VisualTasks, ExileTextSP, ExileTextSN, ExileTextPP, ExileTextPN, ImpostorsRemainS, ImpostorsRemainP, NoExileSkip }
 public enum TaskTypes { SubmitScan, FixWiring, FixComms, FixLights, ResetReactor, ResetSeismic, RestoreOxy }
 public enum DeathReason { Exile, Kill }
 public enum ImageNames { UseButton, CamerasIcon, DoorLogIcon, VitalsIcon, AdminMapIcon, AdminMapIcon2, AdminMapIcon3 }
@@ -106,8 +106,10 @@ public class TranslationController : MonoBehaviour
     public static TranslationController Instance;
     private static readonly Dictionary<StringNames, string> Texts = new Dictionary<StringNames, string>
     {
+        [StringNames.ExileTextSP] = "{0} was The Impostor.",
+        [StringNames.ExileTextSN] = "{0} was not The Impostor.",
+        [StringNames.ExileTextPP] = "{0} was An Impostor.",
         [StringNames.ExileTextPN] = "{0} was not An Impostor.",
-        [StringNames.ExileTextSN] = "{0} was An Impostor.",
         [StringNames.ImpostorsRemainS] = "{0} Impostor remains.",
         [StringNames.ImpostorsRemainP] = "{0} Impostors remain.",
         [StringNames.NoExileSkip] = "No one was ejected. (Skipped)",
@@ -423,8 +425,10 @@ public class ExileController : MonoBehaviour
     {
         Instance = this;
         this.exiled = exiled;
-        Text.Text = exiled == null ? TranslationController.Get(StringNames.NoExileSkip)
-            : TranslationController.Get(exiled.IsImpostor ? StringNames.ExileTextSN : StringNames.ExileTextPN, exiled.PlayerName);
+        bool single = PlayerControl.AllPlayerControls.Count(p => p.Data.IsImpostor) == 1;
+        StringNames text = single ? (exiled?.IsImpostor == true ? StringNames.ExileTextSP : StringNames.ExileTextSN)
+            : (exiled?.IsImpostor == true ? StringNames.ExileTextPP : StringNames.ExileTextPN);
+        Text.Text = exiled == null ? TranslationController.Get(StringNames.NoExileSkip) : TranslationController.Get(text, exiled.PlayerName);
         int impostors = PlayerControl.AllPlayerControls.Count(p => p.Data.IsImpostor && !p.Data.IsDead && p.Data != exiled);
         ImpostorText.Text = TranslationController.Get(impostors == 1 ? StringNames.ImpostorsRemainS : StringNames.ImpostorsRemainP, impostors.ToString());
     }

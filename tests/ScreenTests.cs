@@ -58,9 +58,11 @@ public class ScreenTests : GameTest
         ExileController crewmate = GameHost.Exile(Players[3]);
         Assert.Equal(("P3 was not an Impostor.", "1 Impostor remains."), (crewmate.Text.Text, crewmate.ImpostorText.Text));
         Assert.Equal("No one was ejected. (Skipped)", GameHost.Exile(null).Text.Text);
+        ExileController impostor = GameHost.Exile(Players[4]);
+        Assert.Equal(("P4 was The Impostor.", "0 Impostors remain."), (impostor.Text.Text, impostor.ImpostorText.Text));
 
         SetOption(OptionTitle.CustomRoleOnEject, 0);
-        Assert.Equal("P0 was not An Impostor.", GameHost.Exile(Players[0]).Text.Text);
+        Assert.Equal("P0 was not The Impostor.", GameHost.Exile(Players[0]).Text.Text);
     }
 
     [Fact]
