@@ -17,13 +17,13 @@ namespace TownOfImpostors
         {
             DebugLogger.Logger = Log;
             GameActions.OnGameStart += AgentPlugin.TryGetConsolesAndButtons;
+            GameActions.OnGameStart += JesterPlugin.Reset;
             GameActions.OnGameEnd += () =>
             {
                 AgentPlugin.Reset();
                 DisguisePlugin.Reset();
                 DoctorPlugin.Reset();
                 DragBodyPlugin.Reset();
-                JesterPlugin.Reset();
                 SheriffPlugin.Reset();
             };
             Harmony.PatchAll();

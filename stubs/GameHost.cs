@@ -204,8 +204,10 @@ public static class GameHost
         return exile;
     }
 
+    /// <summary>The round's end: the map goes first, as the game leaves the round's scene, then the end screen.</summary>
     public static EndGameManager ShowEndScreen(params PlayerControl[] winners)
     {
+        if (ShipStatus.Instance) Object.Destroy(ShipStatus.Instance.gameObject);
         TempData.winners.Clear();
         foreach (PlayerControl winner in winners) TempData.winners.Add(new WinningPlayerData(winner.Data));
         EndGameManager end = Create<EndGameManager>("EndGameManager");

@@ -31,6 +31,9 @@ public class ScreenTests : GameTest
         EndGameManager end = GameHost.ShowEndScreen(Players[1]);
         Assert.Equal(("Jester Wins", RoleInformation.Jester.Color, RoleInformation.Jester.Color), (end.WinText.Text, end.WinText.Color, end.BackgroundBar.material.color));
         Assert.Equal(new[] { "P1" }, TempData.winners.Select(w => w.PlayerName));
+
+        GameHost.StartRound(GameHost.BuildMap());
+        Assert.False(JesterPlugin.JesterVictory);
     }
 
     [Fact]
