@@ -18,6 +18,7 @@ namespace TownOfImpostors
             DebugLogger.Logger = Log;
             GameActions.OnGameStart += AgentPlugin.TryGetConsolesAndButtons;
             GameActions.OnGameStart += JesterPlugin.Reset;
+            GameActions.OnGameStart += LobbyBehaviourPatch.DestroyOptionsCycleButton;
             GameActions.OnGameEnd += () =>
             {
                 AgentPlugin.Reset();

@@ -99,5 +99,8 @@ public class OptionsTests : GameTest
         Assert.Contains("Disguise Ability: On", page2);
         Assert.DoesNotContain("Sheriff", page2);
         Assert.Equal(gameText, PlayerControl.GameOptions.NHJLMAAHKJF());
+
+        StartRound(1, new int[0]);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<ButtonBehavior>());
     }
 }
