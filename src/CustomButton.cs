@@ -48,7 +48,8 @@ namespace TownOfImpostors
             KillButtonManager = UnityEngine.Object.Instantiate(HudManager.KillButton, HudManager.transform);
             KillButtonManager.name = GetType().Name;
             Texture2D texture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
-            RestoredMethods.LoadImage(texture, Util.ReadFully(Assembly.GetExecutingAssembly().GetManifestResourceStream(ResourcePath)), false);
+            using System.IO.Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(ResourcePath);
+            RestoredMethods.LoadImage(texture, Util.ReadFully(stream), false);
             KillButtonManager.renderer.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100f);
             PassiveButton button = KillButtonManager.GetComponent<PassiveButton>();
             button.OnClick = new UnityEngine.UI.Button.ButtonClickedEvent();

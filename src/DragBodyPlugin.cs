@@ -69,13 +69,13 @@ namespace TownOfImpostors
 
         public static void RemoveDragBodyProperty(byte id)
         {
-            // The indexer throws KeyNotFoundException for an unknown id, and an entry whose body
-            // has no Rigidbody2D stays in the dictionary.
+            // The indexer throws KeyNotFoundException for an unknown id. The entry goes even when
+            // its body has been destroyed.
             if (dragBodyProperties[id] != null && dragBodyProperties[id].deadBodyRb != null)
             {
                 dragBodyProperties[id].deadBodyRb.velocity = Vector3.zero;
-                dragBodyProperties.Remove(id);
             }
+            dragBodyProperties.Remove(id);
         }
         /// <summary>
         /// Throws KeyNotFoundException if no drag is stored for the id.

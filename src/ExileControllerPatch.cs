@@ -126,9 +126,8 @@ namespace TownOfImpostors
                 // animation does not reveal who they really are.
                 if (DisguisePlugin.currentDisguises.ContainsKey(kPlayerInfo.PlayerId))
                 {
-                    // GetPlayerById can return null, and .Data is read on that result without a
-                    // check.
-                    if (Util.GetPlayerById(DisguisePlugin.currentDisguises[kPlayerInfo.PlayerId]).Data != null)
+                    // GetPlayerById returns null when the disguise's player is gone.
+                    if (Util.GetPlayerById(DisguisePlugin.currentDisguises[kPlayerInfo.PlayerId])?.Data != null)
                     {
                         __instance.killerParts.Body.material.SetColor("_BackColor", Palette.ShadowColors[Util.GetPlayerById(DisguisePlugin.currentDisguises[kPlayerInfo.PlayerId]).Data.ColorId]);
                         __instance.killerParts.Body.material.SetColor("_BodyColor", Palette.PlayerColors[Util.GetPlayerById(DisguisePlugin.currentDisguises[kPlayerInfo.PlayerId]).Data.ColorId]);

@@ -52,9 +52,10 @@ namespace TownOfImpostors
                 // The button is created under MenuButton only to borrow its hierarchy; it is moved
                 // to MenuButton's parent's parent on a later line.
                 Transform _parentTransform = GameObject.Find("MenuButton").transform;
-                // Instantiate copies the new GameObject, so the argument itself is left in the
-                // scene as an extra empty object.
-                LobbyBehaviourPatch.cycleOptionsButton = UnityEngine.Object.Instantiate(new GameObject(), _parentTransform);
+                // Instantiate copies the new GameObject, so the template is destroyed after.
+                GameObject _template = new GameObject();
+                LobbyBehaviourPatch.cycleOptionsButton = UnityEngine.Object.Instantiate(_template, _parentTransform);
+                UnityEngine.Object.Destroy(_template);
                 SpriteRenderer _renderer = LobbyBehaviourPatch.cycleOptionsButton.AddComponent<SpriteRenderer>();
                 ButtonBehavior _button = LobbyBehaviourPatch.cycleOptionsButton.AddComponent<ButtonBehavior>();
                 BoxCollider2D _collider = LobbyBehaviourPatch.cycleOptionsButton.AddComponent<BoxCollider2D>();
@@ -76,7 +77,7 @@ namespace TownOfImpostors
                 // The 2x2 size is a placeholder; LoadImage resizes the texture to the PNG.
                 Texture2D _texture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
                 Assembly assembly = Assembly.GetExecutingAssembly();
-                Stream stream = assembly.GetManifestResourceStream(ResourcePaths.CycleOptionsButton);
+                using Stream stream = assembly.GetManifestResourceStream(ResourcePaths.CycleOptionsButton);
                 byte[] img = Util.ReadFully(stream); // Reads the stream to a byte array.
                 RestoredMethods.LoadImage(_texture, img, false);
                 // 175 pixels per unit draws this icon smaller than the sheriff sprite, which uses

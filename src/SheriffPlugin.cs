@@ -15,7 +15,7 @@ namespace TownOfImpostors
         {
             Texture2D _t = new Texture2D(2, 2, TextureFormat.ARGB32, false);
             System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
-            System.IO.Stream stream = assembly.GetManifestResourceStream(ResourcePaths.SheriffKillButton);
+            using System.IO.Stream stream = assembly.GetManifestResourceStream(ResourcePaths.SheriffKillButton);
             byte[] img = Util.ReadFully(stream); // Reads the stream to a byte array.
             RestoredMethods.LoadImage(_t, img, false);
             // 100 pixels per unit is the value used for this sprite.

@@ -91,8 +91,13 @@ public class BodyTests : GameTest
         Receive((byte)CustomRPC.DropBody, new byte[] { 3 });
         Assert.Empty(DragBodyPlugin.dragBodyProperties);
 
+        Click(HudManagerPatch.DragBodyButton);
         Receive((byte)CustomRPC.DragBody, new byte[] { 3, 1 });
         Receive((byte)CustomRPC.DisposeBody, new byte[] { 3 });
         Assert.False(body);
+
+        // P0 dragged the same body; its drag must still end once the body is gone.
+        Players[0].RpcStartMeeting(null);
+        Assert.Empty(DragBodyPlugin.dragBodyProperties);
     }
 }
