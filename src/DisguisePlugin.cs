@@ -50,7 +50,7 @@ namespace TownOfImpostors
                             PlayerControl.AllPlayerControls[j].SetSkin(storedPlayerLooks[_keys[i]].SkinId);
                             // The hat takes the stored colour as well, so it matches the restored
                             // body colour.
-                            PlayerControl.AllPlayerControls[j].SetHat(storedPlayerLooks[_keys[i]].HatId, (int)storedPlayerLooks[_keys[i]].ColorId);
+                            PlayerControl.AllPlayerControls[j].SetHat(storedPlayerLooks[_keys[i]].HatId, storedPlayerLooks[_keys[i]].ColorId);
                             PlayerControl.AllPlayerControls[j].SetPet(storedPlayerLooks[_keys[i]].PetId);
                             PlayerControl.AllPlayerControls[j].SetName(storedPlayerLooks[_keys[i]].Name, false);
                             // The name colour is set last, after SetName, so SetName cannot

@@ -238,7 +238,7 @@ namespace TownOfImpostors
                                 // The remaining time comes from SheriffKillTimer and the maximum
                                 // from the SheriffKillCooldown option, so the fill reflects the
                                 // ratio between them.
-                                KillButton.SetCoolDown(SheriffPlugin.SheriffKillTimer(), (float)CustomGameOptions.GetValueFromReference(OptionTitle.SheriffKillCooldown));
+                                KillButton.SetCoolDown(SheriffPlugin.SheriffKillTimer(), CustomGameOptions.GetValueFromReference(OptionTitle.SheriffKillCooldown));
                                 // The true argument is passed through to GetClosestPlayer
                                 // unchanged.
                                 PlayerControl closestPlayer = Util.GetClosestPlayer(PlayerControl.LocalPlayer, true);

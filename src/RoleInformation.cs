@@ -34,7 +34,7 @@ namespace TownOfImpostors
             Name = "Crewmate",
             Color = new Color(1f, 1f, 1f, 1f),
             HexColor = "FFFFFFFF",
-            ImpostorText = string.Format("Complete all your tasks"),
+            ImpostorText = "Complete all your tasks",
             CrewmateTeam = true,
         };
         public static Role Impostor = new Role()
@@ -43,7 +43,7 @@ namespace TownOfImpostors
             Name = "Impostor",
             Color = new Color(1f, 0f, 0f, 1f),
             HexColor = "FF0000FF",
-            ImpostorText = string.Format("Kill all the crewmates"),
+            ImpostorText = "Kill all the crewmates",
             CrewmateTeam = false,
         };
         public static Role Sheriff = new Role()
@@ -52,7 +52,7 @@ namespace TownOfImpostors
             Name = "Sheriff",
             Color = new Color(1f, 0.63f, 0f, 1f),
             HexColor = "FFA100FF",
-            ImpostorText = string.Format($"Find and shoot the [{Impostor.HexColor}]Impostor"),
+            ImpostorText = $"Find and shoot the [{Impostor.HexColor}]Impostor",
             CrewmateTeam = true,
         };
         public static Role Doctor = new Role()
@@ -61,7 +61,7 @@ namespace TownOfImpostors
             Name = "Doctor",
             Color = new Color(0f, 0f, 1f, 1f),
             HexColor = "0000FFFF",
-            ImpostorText = string.Format("You can revive the [FF0000FF]Dead"),
+            ImpostorText = "You can revive the [FF0000FF]Dead",
             CrewmateTeam = true,
         };
         public static Role Jester = new Role()
@@ -70,7 +70,7 @@ namespace TownOfImpostors
             Name = "Jester",
             Color = new Color(1f, 0f, 0.81f, 1f),
             HexColor = "FF00D1FF",
-            ImpostorText = string.Format("Get yourself ejected to win"),
+            ImpostorText = "Get yourself ejected to win",
             CrewmateTeam = false,
         };
         public static Role Agent = new Role()
@@ -79,7 +79,7 @@ namespace TownOfImpostors
             Name = "Agent",
             Color = new Color(0.38f, 0.69f, 1f, 1f),
             HexColor = "63B1FFFF",
-            ImpostorText = string.Format("Access map intel anywhere"),
+            ImpostorText = "Access map intel anywhere",
             CrewmateTeam = true,
         };
     }

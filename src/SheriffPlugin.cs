@@ -28,8 +28,7 @@ namespace TownOfImpostors
         public static float SheriffKillTimer()
         {
             // lastKilled must be set in UTC, or the difference is off by the local time offset.
-            var utcNow = System.DateTime.UtcNow;
-            var timeSpan = (utcNow - lastKilled);
+            var timeSpan = System.DateTime.UtcNow - lastKilled;
             // The cooldown option is in seconds and is turned into milliseconds here.
             var num = CustomGameOptions.GetValueFromReference(OptionTitle.SheriffKillCooldown) * 1000f;
             if (num - (float)timeSpan.TotalMilliseconds < 0f)

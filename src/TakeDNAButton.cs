@@ -43,11 +43,11 @@ namespace TownOfImpostors
                         // A new sample replaces the earlier one; only one target is kept at a
                         // time.
                         DisguisePlugin.targetPlayer = _target;
-                        ColorOverride = Palette.PlayerColors[(int)DisguisePlugin.targetPlayer.Data.ColorId];
+                        ColorOverride = Palette.PlayerColors[DisguisePlugin.targetPlayer.Data.ColorId];
                         OverrideTimerText = true;
                         // The timer text shows the colour value's ToString in place of a
                         // countdown.
-                        TextOverride = Palette.PlayerColors[(int)DisguisePlugin.targetPlayer.Data.ColorId].ToString();
+                        TextOverride = Palette.PlayerColors[DisguisePlugin.targetPlayer.Data.ColorId].ToString();
                     }
                 }
             }
