@@ -245,11 +245,11 @@ namespace TownOfImpostors
 
                                 if (closestPlayer != null)
                                 {
-                                    double num = Util.GetTrueDistBetweenPlayers(PlayerControl.LocalPlayer, closestPlayer);
+                                    double dist = Util.GetTrueDistBetweenPlayers(PlayerControl.LocalPlayer, closestPlayer);
 
                                     // A target is accepted only within the kill distance given by
                                     // the current game options; farther players clear the target.
-                                    if (num < PAMOPBEDCNI.EEPBOJKJCAJ[PlayerControl.GameOptions.GEMCDKBIFGG])
+                                    if (dist < PAMOPBEDCNI.EEPBOJKJCAJ[PlayerControl.GameOptions.GEMCDKBIFGG])
                                     {
                                         SheriffPlugin.closestTargetPlayer = closestPlayer;
                                         KillButton.SetTarget(SheriffPlugin.closestTargetPlayer);

@@ -153,7 +153,7 @@ namespace TownOfImpostors
         }
 
         [HarmonyPatch(typeof(PlayerControl), nameof(PlayerControl.RpcStartMeeting))]
-        public static class CoStartMeetingPatch
+        public static class RpcStartMeetingPatch
         {
             public static void Prefix(GameData.GOOIGLGKMCE __instance)
             {

@@ -13,13 +13,13 @@ namespace TownOfImpostors
         public static Sprite KillButtonSprite;
         public static void CreateKillButtonSprite()
         {
-            Texture2D _t = new Texture2D(2, 2, TextureFormat.ARGB32, false);
+            Texture2D _texture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
             System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
             using System.IO.Stream stream = assembly.GetManifestResourceStream(ResourcePaths.SheriffKillButton);
             byte[] img = Util.ReadFully(stream); // Reads the stream to a byte array.
-            RestoredMethods.LoadImage(_t, img, false);
+            RestoredMethods.LoadImage(_texture, img, false);
             // 100 pixels per unit is the value used for this sprite.
-            KillButtonSprite = Sprite.Create(_t, new Rect(0, 0, _t.width, _t.height), new Vector2(0.5f, 0.5f), 100f);
+            KillButtonSprite = Sprite.Create(_texture, new Rect(0, 0, _texture.width, _texture.height), new Vector2(0.5f, 0.5f), 100f);
         }
         /// <summary>
         /// Returns the seconds left on the cooldown, never less than zero. For example, a 30 s
@@ -30,12 +30,12 @@ namespace TownOfImpostors
             // lastKilled must be set in UTC, or the difference is off by the local time offset.
             var timeSpan = System.DateTime.UtcNow - lastKilled;
             // The cooldown option is in seconds and is turned into milliseconds here.
-            var num = CustomGameOptions.GetValueFromReference(OptionTitle.SheriffKillCooldown) * 1000f;
-            if (num - (float)timeSpan.TotalMilliseconds < 0f)
+            var cooldown = CustomGameOptions.GetValueFromReference(OptionTitle.SheriffKillCooldown) * 1000f;
+            if (cooldown - (float)timeSpan.TotalMilliseconds < 0f)
             {
                 return 0f;
             }
-            return (num - (float)timeSpan.TotalMilliseconds) / 1000;
+            return (cooldown - (float)timeSpan.TotalMilliseconds) / 1000;
         }
         public static bool IsSheriff(this byte playerId)
         {

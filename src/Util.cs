@@ -72,17 +72,17 @@ namespace TownOfImpostors
             List<PlayerControl> crewmates = new List<PlayerControl>();
             for (int i = 0; i < PlayerControl.AllPlayerControls.Count; i++)
             {
-                bool isCrewMate = false;
+                bool isImpostor = false;
                 for (int j = 0; j < infection.Count; j++)
                 {
                     // Reads infection[j].Object, so an entry whose Object is null will throw here.
                     if (PlayerControl.AllPlayerControls[i].PlayerId == infection[j].Object.PlayerId)
                     {
-                        isCrewMate = true;
+                        isImpostor = true;
                         break;
                     }
                 }
-                if (isCrewMate == false)
+                if (isImpostor == false)
                 {
                     crewmates.Add(PlayerControl.AllPlayerControls[i]);
                 }

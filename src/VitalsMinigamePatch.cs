@@ -10,7 +10,7 @@ namespace TownOfImpostors
     class VitalsMinigamePatch
     {
         [HarmonyPatch(typeof(VitalsMinigame), nameof(VitalsMinigame.Begin))]
-        public static class VitalsMinigame_Update
+        public static class VitalsMinigame_Begin
         {
             public static void Postfix(VitalsMinigame __instance)
             {
