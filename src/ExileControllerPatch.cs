@@ -113,9 +113,6 @@ namespace TownOfImpostors
     //Patch For The Killflash When Disguised
     public static class OverlayKillAnimationPatch
     {
-        /// <summary>
-        /// Declared but never read or written in the shown code.
-        /// </summary>
         public static byte originalColorId;
         [HarmonyPatch(typeof(OverlayKillAnimation), nameof(OverlayKillAnimation.Begin))]
         public static class OverlayKillAnimationPatch_Begin
